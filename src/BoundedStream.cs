@@ -1,0 +1,133 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.IO;
+using System.Runtime.InteropServices;
+
+namespace RenbeNo;
+
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Unicode)]
+internal sealed class BoundedStream : Stream
+{
+	private readonly Stream baseStream;
+
+	private long startOffset;
+
+	private readonly long length;
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public BoundedStream(Stream stream, long length)
+	{
+		baseStream = stream;
+		// The section starts wherever the base stream sits now, so position it before
+		// constructing.
+		startOffset = stream.Position;
+		this.length = length;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	[SpecialName]
+	public long GetPosition()
+	{
+		// With start 100 and base position 130, this returns 30.
+		return baseStream.Position - startOffset;
+	}
+
+	public override bool CanRead
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return true;
+		}
+	}
+
+	public override bool CanSeek
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return true;
+		}
+	}
+
+	public override bool CanWrite
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return true;
+		}
+	}
+
+	public override long Length
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return length;
+		}
+	}
+
+	public override long Position
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get
+		{
+			return GetPosition();
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set
+		{
+			baseStream.Position = startOffset + value;
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override int Read(byte[] buffer, int offset, int count)
+	{
+		// At the section end, report end of stream without reading the base stream.
+		if (Position == Length)
+		{
+			return 0;
+		}
+		// Caps the request at the bytes left in the section, e.g. Length 50, Position 40, count 16
+		// reads at most 10.
+		int num = (int)Math.Min(count, Length - Position);
+		num = baseStream.Read(buffer, offset, num);
+		if (num < 0)
+		{
+			return -1;
+		}
+		return num;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override void Flush()
+	{
+		baseStream.Flush();
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override long Seek(long offset, SeekOrigin origin)
+	{
+		return 0L;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override void SetLength(long value)
+	{
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override void Write(byte[] buffer, int offset, int count)
+	{
+	}
+
+	/// <summary>
+	/// The base stream stays open; the caller still owns it.
+	/// </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	protected override void Dispose(bool disposing)
+	{
+	}
+}
