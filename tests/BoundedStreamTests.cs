@@ -1,0 +1,45 @@
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Text;
+using Xunit;
+
+namespace RenbeNo;
+
+public class BoundedStreamTests
+{
+	private readonly MemoryStream baseStream = new MemoryStream(Encoding.ASCII.GetBytes("HEADERhello worldTRAILER"));
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private BoundedStream Section()
+	{
+		baseStream.Position = 6;
+		return new BoundedStream(baseStream, 11);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private static string Read(Stream stream, int count)
+	{
+		byte[] buffer = new byte[count];
+		return Encoding.ASCII.GetString(buffer, 0, stream.Read(buffer, 0, count));
+	}
+
+	[Fact]
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void ReadStaysInsideTheSection()
+	{
+		BoundedStream section = Section();
+		section.Position = 6;
+		Assert.Equal("world", Read(section, 16));
+		Assert.Equal(11, section.Position);
+		Assert.Equal(11, section.Length);
+		Assert.Equal("", Read(section, 16));
+	}
+
+	[Fact]
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void DisposeLeavesTheBaseStreamOpen()
+	{
+		Section().Dispose();
+		Assert.Equal("hello", Read(baseStream, 5));
+	}
+}
