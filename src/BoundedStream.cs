@@ -110,7 +110,13 @@ internal sealed class BoundedStream : Stream
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override long Seek(long offset, SeekOrigin origin)
 	{
-		return 0L;
+		Position = offset + origin switch
+		{
+			SeekOrigin.Begin => 0L,
+			SeekOrigin.Current => Position,
+			_ => Length,
+		};
+		return Position;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]

@@ -42,4 +42,16 @@ public class BoundedStreamTests
 		Section().Dispose();
 		Assert.Equal("hello", Read(baseStream, 5));
 	}
+
+	[Fact]
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void SeekMovesFromEachOrigin()
+	{
+		BoundedStream section = Section();
+		Assert.Equal(6, section.Seek(6, SeekOrigin.Begin));
+		Assert.Equal("world", Read(section, 16));
+		Assert.Equal(6, section.Seek(-5, SeekOrigin.End));
+		Assert.Equal(0, section.Seek(-6, SeekOrigin.Current));
+		Assert.Equal("hello", Read(section, 5));
+	}
 }
