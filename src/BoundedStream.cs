@@ -127,6 +127,8 @@ internal sealed class BoundedStream : Stream
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void Write(byte[] buffer, int offset, int count)
 	{
+		// Caps the write at the bytes left in the section, as Read caps its count.
+		baseStream.Write(buffer, offset, (int)Math.Min(count, Length - Position));
 	}
 
 	/// <summary>

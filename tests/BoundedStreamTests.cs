@@ -54,4 +54,17 @@ public class BoundedStreamTests
 		Assert.Equal(0, section.Seek(-6, SeekOrigin.Current));
 		Assert.Equal("hello", Read(section, 5));
 	}
+
+	[Fact]
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void WriteStopsAtTheSectionEnd()
+	{
+		BoundedStream section = Section();
+		section.Write(Encoding.ASCII.GetBytes("HELLO"), 0, 5);
+		Assert.Equal(5, section.Position);
+		section.Position = 8;
+		section.Write(Encoding.ASCII.GetBytes("12345"), 0, 5);
+		section.Flush();
+		Assert.Equal("HEADERHELLO wo123TRAILER", Encoding.ASCII.GetString(baseStream.ToArray()));
+	}
 }
