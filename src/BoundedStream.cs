@@ -85,8 +85,8 @@ internal sealed class BoundedStream : Stream
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override int Read(byte[] buffer, int offset, int count)
 	{
-		// At the section end, report end of stream without reading the base stream.
-		if (Position == Length)
+		// At or past the section end, report end of stream without reading the base stream.
+		if (Position >= Length)
 		{
 			return 0;
 		}
@@ -127,8 +127,8 @@ internal sealed class BoundedStream : Stream
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void Write(byte[] buffer, int offset, int count)
 	{
-		// Caps the write at the bytes left in the section, as Read caps its count.
-		baseStream.Write(buffer, offset, (int)Math.Min(count, Length - Position));
+		// Caps the write at the bytes left in the section, none past its end, as Read caps its count.
+		baseStream.Write(buffer, offset, (int)Math.Max(0L, Math.Min(count, Length - Position)));
 	}
 
 	/// <summary>
