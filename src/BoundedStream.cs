@@ -92,13 +92,13 @@ internal sealed class BoundedStream : Stream
 		}
 		// Caps the request at the bytes left in the section, e.g. Length 50, Position 40, count 16
 		// reads at most 10.
-		int num = (int)Math.Min(count, Length - Position);
-		num = baseStream.Read(buffer, offset, num);
-		if (num < 0)
+		int readCount = (int)Math.Min(count, Length - Position);
+		readCount = baseStream.Read(buffer, offset, readCount);
+		if (readCount < 0)
 		{
 			return -1;
 		}
-		return num;
+		return readCount;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
